@@ -41,7 +41,7 @@ namespace Brimerel.Xcalibur.Tests
             var stat = $"/proc/{pid}/stat";
             try
             {
-                return !File.Exists(stat) || File.ReadAllText(stat).Split(')')[1].Trim().StartsWith("Z");
+                return File.ReadAllText(stat).Split(')')[1].Trim().StartsWith("Z");
             }
             catch (IOException)
             {
