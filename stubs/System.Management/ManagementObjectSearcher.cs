@@ -8,7 +8,7 @@ using System.Text.RegularExpressions;
 
 namespace System.Management
 {
-    public class ManagementObjectSearcher
+    public class ManagementObjectSearcher : IDisposable
     {
         private readonly int _parentProcessId;
 
@@ -26,9 +26,9 @@ namespace System.Management
         /// <summary>
         /// Yields one object for each process whose parent is the queried process.
         /// </summary>
-        public IEnumerable<ManagementObject> Get()
+        public ManagementObjectCollection Get()
         {
-            var children = new List<ManagementObject>();
+            var children = new ManagementObjectCollection();
             foreach (var directory in Directory.GetDirectories("/proc"))
             {
                 if (!int.TryParse(Path.GetFileName(directory), out int processId))
@@ -58,9 +58,20 @@ namespace System.Management
 
             return children;
         }
+
+        public void Dispose()
+        {
+        }
     }
 
-    public class ManagementObject
+    public class ManagementObjectCollection : List<ManagementObject>, IDisposable
+    {
+        public void Dispose()
+        {
+        }
+    }
+
+    public class ManagementObject : IDisposable
     {
         private readonly int _processId;
 
@@ -76,5 +87,9 @@ namespace System.Management
             string.Equals(propertyName, "ProcessID", StringComparison.OrdinalIgnoreCase)
                 ? (object)_processId
                 : throw new ArgumentException("Unknown property.", nameof(propertyName));
+
+        public void Dispose()
+        {
+        }
     }
 }

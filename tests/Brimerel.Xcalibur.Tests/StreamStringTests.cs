@@ -39,6 +39,14 @@ namespace Brimerel.Xcalibur.Tests
             }
         }
 
+        [Fact]
+        public void MessageArrivingInChunksIsReadWhole()
+        {
+            var streamString = new StreamString(new OneByteAtATimeStream(new byte[] { 0, 4, (byte)'H', 0, (byte)'i', 0 }));
+
+            Assert.Equal("Hi", streamString.ReadString(CancellationToken.None));
+        }
+
         [Theory]
         [InlineData(new byte[] { 0, 9, 1, 0 })]
         [InlineData(new byte[] { 0, 4, 1, 0 })]
@@ -53,6 +61,18 @@ namespace Brimerel.Xcalibur.Tests
         public void NullStreamThrows()
         {
             Assert.Throws<ArgumentException>(() => new StreamString(null));
+        }
+
+        /// <summary>
+        /// Hands out one byte a read, as a pipe or a socket may.
+        /// </summary>
+        private class OneByteAtATimeStream : MemoryStream
+        {
+            public OneByteAtATimeStream(byte[] bytes) : base(bytes)
+            {
+            }
+
+            public override int Read(byte[] buffer, int offset, int count) => base.Read(buffer, offset, Math.Min(count, 1));
         }
     }
 }

@@ -18,16 +18,21 @@ namespace Brimerel.Xcalibur.Service.Utilities
 
             // Children are killed before the parent, recursing depth first, so every descendant is
             // reached through its parent's process id.
-            var searcher = new ManagementObjectSearcher
-                ("Select * From Win32_Process Where ParentProcessID=" + pid);
-
-            foreach (var managementObject in searcher.Get())
+            using (var searcher = new ManagementObjectSearcher
+                ("Select * From Win32_Process Where ParentProcessID=" + pid))
+            using (var managementObjects = searcher.Get())
             {
-                KillProcessAndChildren(Convert.ToInt32(managementObject["ProcessID"]));
+                foreach (var managementObject in managementObjects)
+                {
+                    using (managementObject)
+                    {
+                        KillProcessAndChildren(Convert.ToInt32(managementObject["ProcessID"]));
+                    }
+                }
             }
 
-            // A process that has already exited makes GetProcessById throw ArgumentException,
-            // which is ignored.
+            // A process that has already exited makes GetProcessById throw ArgumentException, and
+            // one that exits before Kill makes Kill throw InvalidOperationException; both are ignored.
             try
             {
                 var proc = Process.GetProcessById(pid);
@@ -37,6 +42,10 @@ namespace Brimerel.Xcalibur.Service.Utilities
             catch (ArgumentException)
             {
                 // Process already exited.
+            }
+            catch (InvalidOperationException)
+            {
+                // Process exited before it was killed.
             }
         }
     }

@@ -17,22 +17,29 @@ namespace Brimerel.Xcalibur.Service.Utilities
         /// <summary>
         /// Falls back to C:\Xcalibur when the key or the value is missing.
         /// </summary>
-        public string GetXcaliburPath() =>
-            (Registry.LocalMachine?.OpenSubKey(RegXcaliburInstallLocation)?.GetValue(RegXcaliburPathKey)?.ToString()) ?? DefaultXcaliburFolder;
+        public string GetXcaliburPath()
+        {
+            using (var key = Registry.LocalMachine?.OpenSubKey(RegXcaliburInstallLocation))
+            {
+                return (key?.GetValue(RegXcaliburPathKey)?.ToString()) ?? DefaultXcaliburFolder;
+            }
+        }
 
         public (string enginePath, string port) GetLpeInfo()
         {
             // When the key is missing both values are null; a single missing value gives null for
             // that element only.
-            var key = Registry.LocalMachine?.OpenSubKey(RegXcaliburInstallLocation);
-            if (key == null)
+            using (var key = Registry.LocalMachine?.OpenSubKey(RegXcaliburInstallLocation))
             {
-                return (null, null);
-            }
+                if (key == null)
+                {
+                    return (null, null);
+                }
 
-            var enginePath = key.GetValue(LpeEnginePathKey)?.ToString();
-            var port = key.GetValue(LpePortKey)?.ToString();
-            return (enginePath, port);
+                var enginePath = key.GetValue(LpeEnginePathKey)?.ToString();
+                var port = key.GetValue(LpePortKey)?.ToString();
+                return (enginePath, port);
+            }
         }
     }
 

@@ -44,20 +44,27 @@ namespace Brimerel.Xcalibur.Service.Utilities
         private byte[] ReadAllowsCancel(int numBytes, CancellationToken token)
         {
             var inBuffer = new byte[numBytes];
-            var readTask = _stream.ReadAsync(inBuffer, 0, numBytes);
+            var offset = 0;
 
-            // Cancelling throws OperationCanceledException from Wait; a read shorter than
-            // requested counts as an error.
-            readTask.Wait(token);
-
-            if (readTask.IsCanceled)
+            // Cancelling throws OperationCanceledException from Wait; the bytes may arrive over
+            // several reads, and a stream that ends before all of them counts as an error.
+            while (offset < numBytes)
             {
-                throw new InvalidOperationException("Task is Cancelled");
-            }
+                var readTask = _stream.ReadAsync(inBuffer, offset, numBytes - offset);
 
-            if (readTask.Result != numBytes)
-            {
-                throw new InvalidOperationException("IoStream ReadAsync error");
+                readTask.Wait(token);
+
+                if (readTask.IsCanceled)
+                {
+                    throw new InvalidOperationException("Task is Cancelled");
+                }
+
+                if (readTask.Result == 0)
+                {
+                    throw new InvalidOperationException("IoStream ReadAsync error");
+                }
+
+                offset += readTask.Result;
             }
 
             return inBuffer;
