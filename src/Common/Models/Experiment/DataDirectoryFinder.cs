@@ -16,10 +16,10 @@ namespace Brimerel.Xcalibur.Common.Models.Experiment
         /// <summary>
         /// Returns the raw setting, so callers get null when the key is absent.
         /// </summary>
-        private static string GetFolderPath(string appSettingName) => ConfigurationManager.AppSettings[appSettingName];
+        private static string GetAppSetting(string appSettingName) => ConfigurationManager.AppSettings[appSettingName];
 
         public static string GetCombinedTemplateInstrumentMethod() =>
-            GetFolderPath(CombinedTemplateInstrumentMethod);
+            GetAppSetting(CombinedTemplateInstrumentMethod);
         
         public static string GetIsInjectionRunModeAsync() => ConfigurationManager.AppSettings[IsInjectionRunModeAsync];
 
