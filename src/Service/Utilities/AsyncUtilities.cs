@@ -14,9 +14,7 @@ namespace Brimerel.Xcalibur.Service.Utilities
 
             try
             {
-                var result = function.Invoke();
-
-                return result;
+                return function.Invoke();
             }
             finally
             {
