@@ -35,9 +35,7 @@ namespace Brimerel.Xcalibur.Service.Utilities
             // one that exits before Kill makes Kill throw InvalidOperationException; both are ignored.
             try
             {
-                var proc = Process.GetProcessById(pid);
-
-                proc.Kill();
+                Process.GetProcessById(pid).Kill();
             }
             catch (ArgumentException)
             {
