@@ -21,7 +21,7 @@ namespace Brimerel.Xcalibur.Service.Utilities
         {
             using (var key = Registry.LocalMachine?.OpenSubKey(RegXcaliburInstallLocation))
             {
-                return (key?.GetValue(RegXcaliburPathKey)?.ToString()) ?? DefaultXcaliburFolder;
+                return key?.GetValue(RegXcaliburPathKey)?.ToString() ?? DefaultXcaliburFolder;
             }
         }
 
