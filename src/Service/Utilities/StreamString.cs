@@ -79,7 +79,7 @@ namespace Brimerel.Xcalibur.Service.Utilities
             // the returned count still uses the full length.
             if (len > UInt16.MaxValue)
             {
-                len = (int) UInt16.MaxValue;
+                len = UInt16.MaxValue;
             }
 
             _stream.WriteByte((byte)(len / 256));
